@@ -267,6 +267,7 @@ public class WorldGen : MonoBehaviour
             treeArray[treeIndex] = treed;
             treeIndex++;
 
+            {
             int treeToLoad = Random.Range(0, 10);
             int yRot = Random.Range(0, 360);
             float zRand = Random.Range(-1f, 1f);
@@ -307,6 +308,7 @@ public class WorldGen : MonoBehaviour
             GameObject treeY = (GameObject)Instantiate(trees[6], newloc, quaternion, GameObject.Find("TreeArray").transform);
             treeArray[treeIndex] = treeY;
             treeIndex++;
+            }
 
         }
 
