@@ -50,7 +50,7 @@ public static class Scenes
         player.AddComponent<Rigidbody>();
         player.AddComponent<Animator>().SetCurve("swordLethal", "hasAttacked");
         var hero = player.AddComponent<PlayerMovement>();
-        hero.coll = Box(player, new Vector3(0, 1, 0), new Vector3(1, 2, 1));
+        hero.coll = Box(player, new Vector3(0, 1, 0), new Vector3(0.8f, 2, 0.8f));
         hero.baseTran = Child("PlayerBase", player, new Vector3()).transform;
         GameObject sword = Child("Sword", player, new Vector3(0, 1, 1));
         sword.tag = "sword";
@@ -120,7 +120,7 @@ public static class Scenes
         GameObject swordObject = Child("Sword", root, new Vector3());
         swordObject.tag = "enemySword";
         swordObject.AddComponent<Rigidbody>();
-        enemy.sword = Box(swordObject, new Vector3(0, 1.5f, 0.9f), new Vector3(0.2f, 0.3f, 1), true);
+        enemy.sword = Box(swordObject, new Vector3(0, 1.4f, 0.9f), new Vector3(0.2f, 0.3f, 1), true);
         var sword = swordObject.AddComponent<Sword>();
         sword.anim = enemy.anim;
         sword.enemy = root;

@@ -380,7 +380,7 @@ public class EnemyMovement : MonoBehaviour
         // ahead.
         if(Physics.Raycast(ray, out hit, 0.5f))
         {
-            if (hit.transform.tag != "world" || hit.transform.tag != "healthorb" || hit.transform.tag != "bighealthorb")
+            if (hit.transform.tag != "world" && hit.transform.tag != "healthorb" && hit.transform.tag != "bighealthorb")
             {
                 worldExist = false;
                 return worldExist;

@@ -352,24 +352,22 @@ public class PlayerMovement : MonoBehaviour
         Ray rayBehindfeet = new Ray(playerBehindfeet, Vector3.left);
         if (facingRight)
         {
-            // The tag test is true for every tag, since no tag can equal all five names, so any
-            // hit within 0.5 blocks movement.
-            if (Physics.Raycast(rayInFront, out hitIn, 0.5f) && (hitIn.transform.tag != "world" | hitIn.transform.tag != "healthorb" | hitIn.transform.tag != "bighealthorb" | hitIn.transform.tag != "powInv" | hitIn.transform.tag != "powSharp"))
+            if (Physics.Raycast(rayInFront, out hitIn, 0.5f) && (hitIn.transform.tag != "world" && hitIn.transform.tag != "healthorb" && hitIn.transform.tag != "bighealthorb" && hitIn.transform.tag != "powInv" && hitIn.transform.tag != "powSharp"))
             {
                 blocked = true;
             }
-            if (!IsGrounded() && Physics.Raycast(rayInFrontfeet, out hitIn, 0.5f) && (hitIn.transform.tag != "world" | hitIn.transform.tag != "healthorb" | hitIn.transform.tag != "bighealthorb" | hitIn.transform.tag != "powInv" | hitIn.transform.tag != "powSharp"))
+            if (!IsGrounded() && Physics.Raycast(rayInFrontfeet, out hitIn, 0.5f) && (hitIn.transform.tag != "world" && hitIn.transform.tag != "healthorb" && hitIn.transform.tag != "bighealthorb" && hitIn.transform.tag != "powInv" && hitIn.transform.tag != "powSharp"))
             {
                 blocked = true;
             }
         }
         else if (!facingRight)
         {
-            if (Physics.Raycast(rayBehind, out hitIn, 0.5f) && (hitIn.transform.tag != "world" | hitIn.transform.tag != "healthorb" | hitIn.transform.tag != "bighealthorb" | hitIn.transform.tag != "powInv" | hitIn.transform.tag != "powSharp"))
+            if (Physics.Raycast(rayBehind, out hitIn, 0.5f) && (hitIn.transform.tag != "world" && hitIn.transform.tag != "healthorb" && hitIn.transform.tag != "bighealthorb" && hitIn.transform.tag != "powInv" && hitIn.transform.tag != "powSharp"))
             {
                 blocked = true;
             }
-            if (!IsGrounded() && Physics.Raycast(rayBehindfeet, out hitIn, 0.5f) && (hitIn.transform.tag != "world" | hitIn.transform.tag != "healthorb" | hitIn.transform.tag != "bighealthorb" | hitIn.transform.tag != "powInv" | hitIn.transform.tag != "powSharp"))
+            if (!IsGrounded() && Physics.Raycast(rayBehindfeet, out hitIn, 0.5f) && (hitIn.transform.tag != "world" && hitIn.transform.tag != "healthorb" && hitIn.transform.tag != "bighealthorb" && hitIn.transform.tag != "powInv" && hitIn.transform.tag != "powSharp"))
             {
                 blocked = true;
             }
