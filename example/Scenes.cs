@@ -103,7 +103,10 @@ public static class Scenes
         MakeButton("No", pauseMenu.quitMenu, pauseMenu.NoPress);
     }
 
-    /// <summary>Faces +z until Overlord turns its copies the hero's way; the sword reaches 0.4 to 1.4 ahead.</summary>
+    /// <summary>
+    /// Faces +z until Overlord turns its copies the hero's way. With no swing animation, the sword's box spans the
+    /// swing: 0.6 to 1.8 up, 0.7 to 1.4 ahead, clear of the enemy's own 0.5-long ray at 1.0 up.
+    /// </summary>
     static GameObject EnemyPrefab()
     {
         var root = new GameObject("Enemy") { tag = "enemy" };
@@ -120,7 +123,7 @@ public static class Scenes
         GameObject swordObject = Child("Sword", root, new Vector3());
         swordObject.tag = "enemySword";
         swordObject.AddComponent<Rigidbody>();
-        enemy.sword = Box(swordObject, new Vector3(0, 1.4f, 0.9f), new Vector3(0.2f, 0.3f, 1), true);
+        enemy.sword = Box(swordObject, new Vector3(0, 1.2f, 1.05f), new Vector3(0.2f, 1.2f, 0.7f), true);
         var sword = swordObject.AddComponent<Sword>();
         sword.anim = enemy.anim;
         sword.enemy = root;

@@ -54,7 +54,7 @@ namespace UnityEngine
 
     public struct Vector2
     {
-        public float x, y;
+        internal float x, y;
 
         public Vector2(float x, float y)
         {
@@ -65,7 +65,7 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
+        internal float x, y, z, w;
 
         public Quaternion(float x, float y, float z, float w)
         {
@@ -78,7 +78,7 @@ namespace UnityEngine
         internal static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
         /// <summary>Turns z degrees about z, then x about x, then y about y.</summary>
-        public static Quaternion Euler(float x, float y, float z) => Axis(0, 1, 0, y) * Axis(1, 0, 0, x) * Axis(0, 0, 1, z);
+        public static Quaternion Euler(float x, float y, float z) => Multiply(Multiply(Axis(0, 1, 0, y), Axis(1, 0, 0, x)), Axis(0, 0, 1, z));
 
         internal static Quaternion Euler(Vector3 angles) => Euler(angles.x, angles.y, angles.z);
 
@@ -132,7 +132,8 @@ namespace UnityEngine
             return degrees < 0 ? degrees + 360 : degrees;
         }
 
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+        /// <summary>The turn b, then a.</summary>
+        internal static Quaternion Multiply(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
             a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
@@ -148,7 +149,8 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
+        internal float r, g, b;
+        public float a;
 
         public Color(float r, float g, float b, float a)
         {
@@ -162,7 +164,7 @@ namespace UnityEngine
     /// <summary>An axis-aligned box in world space.</summary>
     public struct Bounds
     {
-        public Vector3 center;
+        internal Vector3 center;
         public Vector3 extents;
 
         internal Vector3 min => center - extents;

@@ -221,8 +221,8 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
-            set => localRotation = parentTransform == null ? value.normalized : parentTransform.rotation.inverse * value.normalized;
+            get => parentTransform == null ? localRotation : Quaternion.Multiply(parentTransform.rotation, localRotation);
+            set => localRotation = parentTransform == null ? value.normalized : Quaternion.Multiply(parentTransform.rotation.inverse, value.normalized);
         }
 
         /// <summary>In degrees, each within 0..360.</summary>
@@ -242,7 +242,7 @@ namespace UnityEngine
         public void Translate(Vector3 translation) => position += TransformDirection(translation);
 
         /// <summary>Turns about the object's own axes, by Euler angles in degrees.</summary>
-        public void Rotate(Vector3 eulers) => localRotation = (localRotation * Quaternion.Euler(eulers)).normalized;
+        public void Rotate(Vector3 eulers) => localRotation = Quaternion.Multiply(localRotation, Quaternion.Euler(eulers)).normalized;
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
