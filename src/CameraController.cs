@@ -25,9 +25,9 @@ public class CameraController : MonoBehaviour
             offset.y -= 0.015f;
             
         }
-        else if (offset.y != 1)
+        else if (offset.y < 1)
         {
-            offset.y += 0.015f;
+            offset.y = Mathf.Min(offset.y + 0.015f, 1);
         }
     }
     void LateUpdate()

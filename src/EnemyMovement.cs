@@ -203,7 +203,7 @@ public class EnemyMovement : MonoBehaviour
     /// </summary>
     public void Hit() //enemy dies at once if the player has a sharp blade; otherwise it loses a hitpoint.
     {
-        if(player.GetComponent<PlayerMovement>().sharpBlade > 0)
+        if(player.GetComponent<PlayerMovement>().sharpBlade > 0 && !dead)
         {
             Death();
         }
@@ -248,12 +248,10 @@ public class EnemyMovement : MonoBehaviour
 
       if(chance < 0.3f) //lower number value equals lesser chance. Currently 30%.
       {
-          Quaternion spawnRot = new Quaternion(0,0,0,0);
+          Quaternion spawnRot = Quaternion.identity;
           Vector3 spawnTran = new Vector3(tran.position.x, tran.position.y + 1, 0);
           Instantiate(healthOrb, spawnTran, spawnRot);
       }
-      // Death can run more than once, for example a sharp-blade hit on an enemy already dead, and
-      // each run can spawn another orb.
       atime++;
     }
 
@@ -466,9 +464,9 @@ public class EnemyMovement : MonoBehaviour
         }
         else
         {
-            // At 10 or below the enemy shrinks, so 2 gives 1 + 3/30 = 1.1. It is also faster, with
+            // At 10 or below the enemy stays smaller, so 2 gives 1 - 3/30 = 0.9. It is also faster, with
             // walk 2 and run 3.
-            float x = 1 - ((num - 5) / 30);
+            float x = 1 + ((num - 5) / 30);
             Vector3 spawnTran = new Vector3(x, x, x);
             tran.localScale = spawnTran;
             anim.SetFloat("attackspeed", 2 - x);

@@ -168,7 +168,8 @@ public class Overlord : MonoBehaviour
         // The back layer's return value is overwritten, so the next piece continues from the
         // height at the end of the front layer.
         lastWorldY = v1.y;
-        worldArray[wa - 1].CreateBlockade();
+        // The blockade goes on the piece before the new one, which is in slot 3 once the slots have wrapped.
+        worldArray[wa == 1 && waReturned ? 3 : wa - 1].CreateBlockade();
         
         
 

@@ -62,7 +62,7 @@ public class WorldGen : MonoBehaviour
         triangles = new int[width * 6]; // Give length to screen to create them
         triangleIndex = 0;
         treeArray = new GameObject[600];
-        pitfalls = new GameObject[50];
+        pitfalls = new GameObject[width];
         // When y is 0 or less, ymod keeps its previous value. When y is above 0, the profile is
         // shifted so its first point starts at y and joins the stretch before it.
         if (y > 0)
@@ -139,7 +139,7 @@ public class WorldGen : MonoBehaviour
                     new Quaternion(0, 0, 0, 0));
                 platform.transform.eulerAngles = new Vector3(0, -192.0f, 0);
 
-                // At most 50 platforms and pits fit. pitfallIndex is reset on each call.
+                // pitfallIndex is reset on each call.
                 pitfalls[pitfallIndex] = platform;
                 pitfallIndex++;
             }
@@ -170,7 +170,7 @@ public class WorldGen : MonoBehaviour
             }
         }
         // This is what creates the texture for the world - does calculations to scale them correctly
-        for (int i = 0; i < width; i+= 2)
+        for (int i = 0; i + 1 < width; i+= 2)
         {
             uvs[i] = new Vector2(0, 0);
             uvs[i + width] = new Vector2(0, 1);

@@ -261,6 +261,9 @@ public class GameTests
         Run(1, KeyCode.Mouse0);
         Run(1);
         Assert.True(enemy.dead);
+        int deaths = enemy.atime;
+        enemy.Hit();
+        Assert.Equal(deaths, enemy.atime);
     }
 
     [Fact]
@@ -305,6 +308,15 @@ public class GameTests
         Run(14);
         Assert.True(camera.position.y < target.position.y + 0.9f);
         Run(60);
+        Assert.Equal(target.position.y + 1, camera.position.y, 2);
+
+        // Paused for 200 frames in a jump, the camera dips on and then climbs back to 1, no higher.
+        Run(1, KeyCode.Space);
+        Run(3);
+        Run(1, KeyCode.Escape);
+        Run(200);
+        Scenes.Click("Resume");
+        Run(400);
         Assert.Equal(target.position.y + 1, camera.position.y, 2);
 
         hero.transform.position = new Vector3(hero.transform.position.x, -5.5f, 0);

@@ -11,7 +11,7 @@ public class RuleTests
     public void ScaleSetsHitpointsAndSizeByTerrainHeightAndPointsAreGivenOnce()
     {
         GameTests.Level();
-        foreach ((float height, int hitpoints, float size, bool big) in new[] { (3f, 2, 1 + 2f / 30, false), (9f, 4, 1 - 4f / 30, false), (16f, 11, 1 + 11f / 30, true) })
+        foreach ((float height, int hitpoints, float size, bool big) in new[] { (3f, 2, 1 - 2f / 30, false), (9f, 4, 1 + 4f / 30, false), (16f, 11, 1 + 11f / 30, true) })
         {
             EnemyMovement enemy = Object.Instantiate(GameTests.Overlord.enemy).GetComponent<EnemyMovement>();
             enemy.Scale(height);
@@ -30,17 +30,18 @@ public class RuleTests
     {
         GameTests.Level();
         WorldGen template = GameObject.Find("World").GetComponent<WorldGen>();
-        float[] noise = Enumerable.Range(0, 50).Select(i => 5 + 0.1f * i).ToArray();
+        // An odd length, and with seed 1 more than 50 holes.
+        float[] noise = Enumerable.Range(0, 101).Select(i => 5 + 0.1f * i).ToArray();
         for (int seed = 0; seed < 4; seed++)
         {
             Random.InitState(seed);
             WorldGen world = Object.Instantiate(template);
-            Assert.Equal(noise[49], world.GenerateWorld(noise, 0, 0, 3, -3, true));
-            bool[] hole = Enumerable.Range(0, 49).Select(i => world.triangles.Skip(i * 6).Take(6).All(t => t == 0)).ToArray();
+            Assert.Equal(noise[100], world.GenerateWorld(noise, 0, 0, 3, -3, true));
+            bool[] hole = Enumerable.Range(0, 100).Select(i => world.triangles.Skip(i * 6).Take(6).All(t => t == 0)).ToArray();
             Assert.DoesNotContain(true, hole.Take(4));
-            Assert.False(hole[48]);
+            Assert.False(hole[99]);
             GameObject[] pieces = world.pitfalls.Where(p => p != null).ToArray();
-            int runs = Enumerable.Range(4, 44).Count(i => hole[i] && !hole[i + 1]);
+            int runs = Enumerable.Range(4, 95).Count(i => hole[i] && !hole[i + 1]);
             Assert.True(runs > 0);
             Assert.Equal(runs, pieces.Count(p => p.name == "Pitfall(Clone)"));
             GameObject[] platforms = pieces.Where(p => p.name == "Tree Platform(Clone)").ToArray();

@@ -75,7 +75,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        internal static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
         /// <summary>Turns z degrees about z, then x about x, then y about y.</summary>
         public static Quaternion Euler(float x, float y, float z) => Multiply(Multiply(Axis(0, 1, 0, y), Axis(1, 0, 0, x)), Axis(0, 0, 1, z));
@@ -187,6 +187,8 @@ namespace UnityEngine
         public static float Round(float f) => (float)Math.Round(f);
 
         public static float Floor(float f) => (float)Math.Floor(f);
+
+        public static float Min(float a, float b) => Math.Min(a, b);
 
         static readonly int[] permutation = Shuffled();
 
