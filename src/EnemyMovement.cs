@@ -309,27 +309,26 @@ public class EnemyMovement : MonoBehaviour
 
     public bool PlayerDead() //Checks for player death. If player is dead, enemies go back to patrol.
     {
-        // The result is true when the player is dead.
-        bool alive = false;
+        bool playerDead = false;
 
         if ( player.GetComponent<PlayerMovement>().dead == true)
         {
-            alive = true;
+            playerDead = true;
         }
 
-        return alive;
+        return playerDead;
     }
 
-    public void Alert(int num) //Gives the enemies some randomness. On alert, chances are less that the enemies will walk, but not by much. Helps space them out.
+    public void Alert(int roll) //Gives the enemies some randomness. On alert, chances are less that the enemies will walk, but not by much. Helps space them out.
     {
         // Values 0 to 6 turn the enemy round and stop it; 7 or more make it walk. With
         // Random.Range(0, 10) that gives 70% turn and 30% walk.
-        if (num >= 0 && num < 7)
+        if (roll >= 0 && roll < 7)
         {
             Turn();
             this.walk = false;
         }
-        if(num >= 7)
+        if(roll >= 7)
         {
             this.walk = true;
         }
@@ -419,42 +418,42 @@ public class EnemyMovement : MonoBehaviour
     /// </summary>
     public int Points() //Scores the player based on hitting enemies. Used in the Overlord and Enemy Score script.
     {
-        int dead = 0;
+        int points = 0;
         if(this.dead == true && this.dead1 == 0)
         {  
             if(big == true)
             {
-                dead = 10;
+                points = 10;
             }
             else
             {
-                dead = 5; 
+                points = 5; 
             }
             dead1 = 1;
            
         }
-        return dead;
+        return points;
     }
 
-    public void Scale(float num) //Scales enemies size based on world generation. Taller wave values equals bigger enemy, vice versa.
+    public void Scale(float height) //Scales enemies size based on world generation. Taller wave values equals bigger enemy, vice versa.
     {
-        // num is the average terrain height near the spawn. Up to 5 gives 2 hitpoints; above that
+        // The height is the average terrain height near the spawn. Up to 5 gives 2 hitpoints; above that
         // it is the rounded value less 5, so 9 gives 4.
-        if (Mathf.Round(num) <= 5)
+        if (Mathf.Round(height) <= 5)
         {
             hitpoints = 2; 
         }
         else
         {
-            hitpoints = (int)Mathf.Round(num) - 5;
+            hitpoints = (int)Mathf.Round(height) - 5;
         }
 
 
-        if (num - 5 > 5)
+        if (height - 5 > 5)
         {
             // Average heights above 10 grow the enemy, so 16 gives a scale of 1 + 11/30, about
             // 1.37; attack speed is 2 minus the scale, so bigger enemies attack more slowly.
-            float x = 1 + ((num - 5) / 30);
+            float x = 1 + ((height - 5) / 30);
              Vector3 spawnTran = new Vector3(x, x, x);
              tran.localScale = spawnTran;
                 anim.SetFloat("attackspeed", 2 - x);
@@ -466,7 +465,7 @@ public class EnemyMovement : MonoBehaviour
         {
             // At 10 or below the enemy stays smaller, so 2 gives 1 - 3/30 = 0.9. It is also faster, with
             // walk 2 and run 3.
-            float x = 1 + ((num - 5) / 30);
+            float x = 1 + ((height - 5) / 30);
             Vector3 spawnTran = new Vector3(x, x, x);
             tran.localScale = spawnTran;
             anim.SetFloat("attackspeed", 2 - x);

@@ -23,8 +23,8 @@ public class PlayerMovement : MonoBehaviour
     public float move;
     public int hitpoints;
     int time;
-    int time3;
-    int time4;
+    int rightMoveTimer;
+    int leftMoveTimer;
     int block;
     int crouch;
     int jumpTime;
@@ -63,8 +63,8 @@ public class PlayerMovement : MonoBehaviour
         speed = 1.5f;
         hitpoints = maxHealth;
         time = 0;
-        time3 = 0;
-        time4 = 0;
+        rightMoveTimer = 0;
+        leftMoveTimer = 0;
         block = 0;
         jumpTime = 0;
         crouch = 0;
@@ -144,30 +144,30 @@ public class PlayerMovement : MonoBehaviour
             if (Input.GetKey(KeyCode.D) && !(Input.GetKey(KeyCode.A)))
             {
                 facingRight = true;
-                // time4 is set by walking left; turning right waits until 10 steps of left
-                // movement have run down, and the same holds the other way through time3.
-                if (time4 == 0)
+                // leftMoveTimer is set by walking left; turning right waits until 10 steps of left
+                // movement have run down, and the same holds the other way through rightMoveTimer.
+                if (leftMoveTimer == 0)
                 {
                     if (!CantMove())
                     {
                         tran.Translate(new Vector3(0, 0, speed) * Time.deltaTime);
                     }
                     move = Input.GetAxis("Horizontal");
-                    time3 = 10;
+                    rightMoveTimer = 10;
                 }
             }
 
             if (Input.GetKey(KeyCode.A) && !(Input.GetKey(KeyCode.D)))
             {
                 facingRight = false;
-                if (time3 == 0)
+                if (rightMoveTimer == 0)
                 {
                     if (!CantMove())
                     {
                         tran.Translate(new Vector3(0, 0, -speed) * Time.deltaTime);
                     }
                     move = Input.GetAxis("Horizontal");
-                    time4 = 10;
+                    leftMoveTimer = 10;
                 }
             }
 
@@ -259,15 +259,15 @@ public class PlayerMovement : MonoBehaviour
             anim.SetFloat("jump", rb.velocity.y);
 
             //Cooldown timer for movement
-            if (time3 > 0)
+            if (rightMoveTimer > 0)
             {
-                time3 = time3 - 1;
+                rightMoveTimer = rightMoveTimer - 1;
             }
 
             //Cooldown timer for movement
-            if (time4 > 0)
+            if (leftMoveTimer > 0)
             {
-                time4 = time4 - 1;
+                leftMoveTimer = leftMoveTimer - 1;
             }
 
             //Timers for stances, jump, attack and caps key
@@ -319,12 +319,12 @@ public class PlayerMovement : MonoBehaviour
     }
 
     /*Enemy Attacks*/
-    public void Hit(int num)
+    public void Hit(int damage)
     {
         if (invulnerable == 0)
         {
             anim.SetTrigger("hit");
-            hitpoints = hitpoints - num;
+            hitpoints = hitpoints - damage;
         }
     }
 

@@ -149,7 +149,7 @@ public class WorldGen : MonoBehaviour
                 tempPitfallHolderY.Add(vertices[i].y);
                 tempPitfallHolder.Add(vertices[i + 1].x);
                 tempPitfallHolderY.Add(vertices[i + 1].y);
-                GameObject Pitfall = (GameObject)Instantiate(pitfall);
+                GameObject pit = (GameObject)Instantiate(pitfall);
                 float[] pitxx = new float[tempPitfallHolder.Count];
                 for (int j = 0; j < tempPitfallHolder.Count; j++)
                 {
@@ -162,10 +162,10 @@ public class WorldGen : MonoBehaviour
                     pityy[j] = tempPitfallHolderY[j];
 
                 }
-                Pitfall.GetComponent<PitfallsGen>().GeneratePit(pityy, pitxx);
+                pit.GetComponent<PitfallsGen>().GeneratePit(pityy, pitxx);
                 tempPitfallHolder = new List<float>();
                 tempPitfallHolderY = new List<float>();
-                pitfalls[pitfallIndex] = Pitfall;
+                pitfalls[pitfallIndex] = pit;
                 pitfallIndex++;
             }
         }
@@ -356,8 +356,8 @@ public class WorldGen : MonoBehaviour
         {
             int trea = Random.Range(0, 10);
             float randn = Random.Range(0.0f, 0.5f);
-            int z = Random.Range(0, 360);
-            Quaternion qua = new Quaternion(0, z, 0, 0);
+            int yRot = Random.Range(0, 360);
+            Quaternion qua = new Quaternion(0, yRot, 0, 0);
             // Two rows of trees are spread across depth at the first front vertex. The second row
             // is lower, half size and offset by half a unit.
             Vector3 newl = new Vector3(vertices[0].x + randn, vertices[0].y - 0.5f, (-2 + i));
@@ -369,8 +369,8 @@ public class WorldGen : MonoBehaviour
         {
             int trea = Random.Range(0, 10);
             float randn = Random.Range(0.0f, 0.5f);
-            int z = Random.Range(0, 360);
-            Quaternion qua = new Quaternion(0, z, 0, 0);
+            int yRot = Random.Range(0, 360);
+            Quaternion qua = new Quaternion(0, yRot, 0, 0);
             Vector3 newl = new Vector3(vertices[0].x + randn, vertices[0].y - 1.5f, (-2.5f + i));
             GameObject trr = (GameObject)Instantiate(trees[trea], newl, qua, GameObject.Find("TreeArray").transform);
             trr.transform.localScale = new Vector3(.5f, .5f, .5f);
