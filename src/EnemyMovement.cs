@@ -454,8 +454,7 @@ public class EnemyMovement : MonoBehaviour
             // Average heights above 10 grow the enemy, so 16 gives a scale of 1 + 11/30, about
             // 1.37; attack speed is 2 minus the scale, so bigger enemies attack more slowly.
             float x = 1 + ((height - 5) / 30);
-             Vector3 spawnTran = new Vector3(x, x, x);
-             tran.localScale = spawnTran;
+             tran.localScale = new Vector3(x, x, x);
                 anim.SetFloat("attackspeed", 2 - x);
                 big = true;
                 anim.SetFloat("stunspeed", 1.3f);
@@ -466,8 +465,7 @@ public class EnemyMovement : MonoBehaviour
             // At 10 or below the enemy stays smaller, so 2 gives 1 - 3/30 = 0.9. It is also faster, with
             // walk 2 and run 3.
             float x = 1 + ((height - 5) / 30);
-            Vector3 spawnTran = new Vector3(x, x, x);
-            tran.localScale = spawnTran;
+            tran.localScale = new Vector3(x, x, x);
             anim.SetFloat("attackspeed", 2 - x);
             anim.SetFloat("stunspeed", 0.7f);
             big = false;

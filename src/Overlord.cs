@@ -61,51 +61,45 @@ public class Overlord : MonoBehaviour
        pause = false;
        
        
-       WorldGen w;
-       w = (WorldGen) go.GetComponent(typeof (WorldGen));
        PerlinNoise g = new PerlinNoise();
        // With start set to true the first noise values are made level, so the player's starting
        // ground is flat.
        float[] noise = g.GenerateNoiseWave(50, UnityEngine.Random.Range(-1000f, 1000f), true);
-       lastWorldY = w.GenerateWorld(noise, 0, 0, 3, -3, true);
-       Vector3 l = w.vertices[w.vertices.Length - 1];
+       lastWorldY = go.GenerateWorld(noise, 0, 0, 3, -3, true);
+       Vector3 l = go.vertices[go.vertices.Length - 1];
        length = l.x;
        worldArray[0] = go;
-       WorldGen g2 = Instantiate(go) as WorldGen;
-       WorldGen w2;
-       w2 = (WorldGen) g2.GetComponent(typeof (WorldGen));
+       WorldGen w2 = Instantiate(go);
        // A second copy of the same noise is built as a separate layer, using 10 and 3 where the
        // front layer uses 3 and -3.
        w2.GenerateWorld(noise, 0, 0, 10, 3, false);
-       worldArray2[0] = g2;
+       worldArray2[0] = w2;
 
-       player.transform.position = new Vector3(w.vertices[2].x, w.vertices[2].y, 0);
-       Vector3 wr;
-       wr = new Vector3(player.transform.position.x, player.transform.position.y + 1, -4);
-       maincam.transform.position = wr;
+       player.transform.position = new Vector3(go.vertices[2].x, go.vertices[2].y, 0);
+       maincam.transform.position = new Vector3(player.transform.position.x, player.transform.position.y + 1, -4);
        wa = 1;
       
        
-       w.PlantTrees();
-        w.CreateBlockade();
-       w.CreateOrb();
-       w.CreatePowerUp();
+       go.PlantTrees();
+        go.CreateBlockade();
+       go.CreateOrb();
+       go.CreatePowerUp();
 
       
        q = player.transform.rotation;
        // Enemies are placed every 15 vertices. The height average runs five vertices either side,
        // so the start at 10 leaves room for the lower end.
-       for (var j = 10; j < w.vertices.Length; j++)
+       for (var j = 10; j < go.vertices.Length; j++)
        {
          if (en == 0)
          {
-              Vector3 wr2 = new Vector3(w.vertices[j].x, w.vertices[j].y + 3, 0);
+              Vector3 wr2 = new Vector3(go.vertices[j].x, go.vertices[j].y + 3, 0);
               GameObject obj2 = Instantiate(enemy, wr2, q, enemies.transform);
               float total = 0;
               float count = 0;
               for(var i = j - 5; i <= j + 5; i++)
               {
-              total += w.vertices[i].y;
+              total += go.vertices[i].y;
               count++;
               }
               total /= count;
@@ -153,16 +147,12 @@ public class Overlord : MonoBehaviour
         PerlinNoise g = new PerlinNoise();  
         float[] noiseWave = g.GenerateNoiseWave(50, UnityEngine.Random.Range(-1000f, 1000f), false); 
         
-        WorldGen w1 = Instantiate(go) as WorldGen;
-        WorldGen w;
-        w = (WorldGen) w1.GetComponent(typeof (WorldGen));
+        WorldGen w = Instantiate(go);
         // The new piece starts one unit past the current end and at lastWorldY, so its height
         // carries on from the previous piece.
         w.GenerateWorld(noiseWave, length + 1, lastWorldY, 3, -3, true);
         Vector3 v1 = w.vertices[w.vertices.Length - 1];
-        WorldGen w3 = Instantiate(go) as WorldGen;
-        WorldGen w2;
-        w2 = (WorldGen) w3.GetComponent(typeof (WorldGen));
+        WorldGen w2 = Instantiate(go);
         lastWorldY = w2.GenerateWorld(noiseWave, length + 1, lastWorldY, 10, 3, false);
         
         // The back layer's return value is overwritten, so the next piece continues from the
@@ -178,15 +168,15 @@ public class Overlord : MonoBehaviour
         // removed.
         if (!waReturned)
         {
-            worldArray[wa] = w1;
-            worldArray2[wa] = w3;
+            worldArray[wa] = w;
+            worldArray2[wa] = w2;
         }
         else
         {
            worldArray[wa].DestroyWorld();
-           worldArray[wa] = w1;
+           worldArray[wa] = w;
            worldArray2[wa].DestroyWorld();
-           worldArray2[wa] = w3;
+           worldArray2[wa] = w2;
         }
         wa++;
         // After slot 3 the index goes back to 1, so slot 0 is never replaced.

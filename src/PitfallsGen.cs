@@ -34,15 +34,15 @@ public class PitfallsGen : MonoBehaviour
     {
         // The front edge sits at z = 3. Each column is the surface point followed by the floor
         // point, so index 2i is the top and 2i+1 is the bottom.
-        vertices[vertexIndex] = new Vector3((float)xpos[i], (float)noiseEdges[i], 3);
-        vertices[vertexIndex + 1] = new Vector3((float)xpos[i], -10, 3);
+        vertices[vertexIndex] = new Vector3(xpos[i], noiseEdges[i], 3);
+        vertices[vertexIndex + 1] = new Vector3(xpos[i], -10, 3);
         vertexIndex += 2;
     }
 
-    vertices[vertexIndex] = new Vector3((float)xpos[0], (float)noiseEdges[0], -5);
-    vertices[vertexIndex + 1] = new Vector3((float)xpos[0], -10, -5);
-    vertices[vertexIndex + 2] = new Vector3((float)xpos[xpos.Length - 1], (float)noiseEdges[noiseEdges.Length - 1], -5);
-    vertices[vertexIndex + 3] = new Vector3((float)xpos[xpos.Length - 1], -10, -5);
+    vertices[vertexIndex] = new Vector3(xpos[0], noiseEdges[0], -5);
+    vertices[vertexIndex + 1] = new Vector3(xpos[0], -10, -5);
+    vertices[vertexIndex + 2] = new Vector3(xpos[xpos.Length - 1], noiseEdges[noiseEdges.Length - 1], -5);
+    vertices[vertexIndex + 3] = new Vector3(xpos[xpos.Length - 1], -10, -5);
 
     vertexIndex += 4;
 

@@ -149,7 +149,7 @@ public class WorldGen : MonoBehaviour
                 tempPitfallHolderY.Add(vertices[i].y);
                 tempPitfallHolder.Add(vertices[i + 1].x);
                 tempPitfallHolderY.Add(vertices[i + 1].y);
-                GameObject pit = (GameObject)Instantiate(pitfall);
+                GameObject pit = Instantiate(pitfall);
                 float[] pitxx = new float[tempPitfallHolder.Count];
                 for (int j = 0; j < tempPitfallHolder.Count; j++)
                 {
@@ -317,7 +317,7 @@ public class WorldGen : MonoBehaviour
     public void CreateOrb()
     {
         // Placed 1 unit above the last front vertex, at the end of the stretch.
-        GameObject healthOrb = (GameObject)Instantiate(bigHealthOrb,
+        Instantiate(bigHealthOrb,
                     new Vector3(vertices[width - 1].x, vertices[width - 1].y + 1f, 0.0f),
                     new Quaternion(0, 0, 0, 0));
     }
@@ -334,8 +334,7 @@ public class WorldGen : MonoBehaviour
                 // Sets the position and rotation of all PowerUps to have inv
                 Vector3 location = new Vector3(vertices[i].x, vertices[i].y + 1.5f, 0.0f);
                 Quaternion quat = Quaternion.Euler(-270.0f, -90.0f, 90.0f);
-                GameObject power;
-                power = (GameObject)Instantiate(invPow, location, quat);
+                GameObject power = Instantiate(invPow, location, quat);
                 power.GetComponent<PowerUp>().SetPos(vertices[i].x, vertices[i].y + 1);
             }
             else if (rand >= 90 && rand < 95)
@@ -343,8 +342,7 @@ public class WorldGen : MonoBehaviour
                 // Sets the position and rotation of all PowerUps to have sword
                 Vector3 location = new Vector3(vertices[i].x, vertices[i].y + 1.5f, 0.0f);
                 Quaternion quat = Quaternion.Euler(-270.0f, -90.0f, 90.0f);
-                GameObject power;
-                power = (GameObject)Instantiate(sharpPow, location, quat);
+                GameObject power = Instantiate(sharpPow, location, quat);
                 power.GetComponent<PowerUp>().SetPos(vertices[i].x, vertices[i].y + 1);
             }
         }
