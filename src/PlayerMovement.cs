@@ -417,11 +417,11 @@ public class PlayerMovement : MonoBehaviour
         //Big Healing powerup
         if (col.gameObject.tag == "bighealthorb" && hitpoints < maxHealth)
         {
-            // The big orb sets 10 directly rather than maxHealth, so it matches the cap only while
-            // maxHealth stays 10. Example: 7 of 10 qualifies, since 7 >= 6, and goes to 10.
+            // The big orb fills health up to maxHealth from maxHealth - 4 or more, and adds 5
+            // below that. Example: 7 of 10 qualifies, since 7 >= 6, and goes to 10.
             if (hitpoints >= (maxHealth - 4))
             {
-                hitpoints = 10;
+                hitpoints = maxHealth;
             }
             else
             {
